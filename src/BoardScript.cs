@@ -258,7 +258,7 @@ public class BoardScript : MonoBehaviour
             }
             if (_HmmTime > 15f)
             {
-                _Game.GetSoundManager().playAudioClip(SoundManager.SoundType.PLAY_PHASE_HMM + Random.NextInt(0, 2));
+                _Game.GetSoundManager().playAudioClip(SoundManager.SoundType.HMM1 + Random.NextInt(0, 2));
                 _HmmTime = 0f;
             }
 		}

@@ -2,6 +2,11 @@ using UnityEngine;
 
 public class Const {
 
+	public const int BLACK = 1;
+	public const int WHITE = 2;
+	public const int BLACK_KING = 5;
+	public const int WHITE_KING = 6;
+
 		public static string SAVE_GAME_AI = "SaveGameAI";
 		public static string SAVE_GAME_PLAYER = "SaveGamePlayer";
 

@@ -300,6 +300,10 @@ public class SceneGame : MonoBehaviour
         {
             Application.LoadLevel("MenuLandscape");
         }
+        else
+        {
+            Application.LoadLevel("Menu");
+        }
     }
 
     public void NewGame()

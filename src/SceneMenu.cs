@@ -357,14 +357,14 @@ public class SceneMenu : MonoBehaviour {
             yield break;
         }
 
-        Hashtable json = MiniJSON.jsonDecode(www.text) as Hashtable;
+        IDictionary json = MiniJSON.Json.Deserialize(www.text) as IDictionary;
         if (json == null)
         {
             yield break;
         }
 
-        Hashtable portrait = json["portrait"] as Hashtable;
-        Hashtable landscape = json["landscape"] as Hashtable;
+        IDictionary portrait = json["portrait"] as IDictionary;
+        IDictionary landscape = json["landscape"] as IDictionary;
         string version = Application.loadedLevelName.Equals("Menu") ? portrait["android"] as string : landscape["android"] as string;
         if (version == null)
         {

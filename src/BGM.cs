@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class BGM : MonoBehaviour {
+	public AudioClip[] _Sound;
+}

@@ -1,0 +1,4 @@
+using UnityEngine.EventSystems;
+
+public class CustomInputModule : StandaloneInputModule {
+}

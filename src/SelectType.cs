@@ -1,0 +1,3 @@
+public enum SelectType {
+	UP, DOWN, LEFT, RIGHT
+}

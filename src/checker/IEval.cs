@@ -1,0 +1,7 @@
+namespace checker
+{
+	public interface IEval
+	{
+		int CalculateScore(Board b);
+	}
+}

@@ -1,0 +1,7 @@
+namespace checker
+{
+	public interface ISearch
+	{
+		Move Search(Board root);
+	}
+}
