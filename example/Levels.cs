@@ -215,7 +215,9 @@ public static partial class Levels {
 		menu._BtnPlay = Btn("ButtonPlay", panelAI, "Play", menu, "StartGame").gameObject;
 		Swap(menu._BTNAI, panelAI, panelMenu, menu._BtnPlay);
 		Swap(Btn("ButtonBackAI", panelAI, "Back", null, null).gameObject, panelMenu, panelAI, menu._BTNAI, true);
-		panelAI.AddComponent<SwapBoardsESC>()._TargetOn = panelMenu;
+		SwapBoardsESC escAI = panelAI.AddComponent<SwapBoardsESC>();
+		escAI._TargetOn = panelMenu;
+		escAI._SelectedEnable = menu._BTNAI;
 		if (tv) {
 			BuildTvAILevels(panelAI);
 		} else {
@@ -228,7 +230,9 @@ public static partial class Levels {
 		// more: rate, more games, invite, achievements, tutorial, settings
 		menu._MoreSettings = panelMore;
 		MoreSettings more = panelMore.AddComponent<MoreSettings>();
-		panelMore.AddComponent<SwapBoardsESC>()._TargetOn = panelMenu;
+		SwapBoardsESC escMore = panelMore.AddComponent<SwapBoardsESC>();
+		escMore._TargetOn = panelMenu;
+		escMore._SelectedEnable = moreButton;
 		Swap(moreButton, panelMore, panelMenu, null);
 		Swap(Btn("ButtonBackMore", panelMore, "Back", null, null).gameObject, panelMenu, panelMore, moreButton, true);
 		Btn("ButtonMoreGames", panelMore, "More Games", more, "MoreGames");

@@ -190,6 +190,14 @@ public static class Program {
 		if (toggles.Length > 0) {
 			sb.AppendLine("toggles: " + toggles);
 		}
+		Image piece = shown.Where(go => go.name == "CapBlack" || go.name == "Pic" && go.transform.parent.name == "black")
+			.Select(go => go.GetComponent<Image>()).FirstOrDefault(i => i != null && i.sprite != null);
+		if (piece != null) {
+			sb.AppendLine("pieces: " + piece.sprite.name);
+		}
+		foreach (PlayerLayout player in shown.Select(go => go.GetComponent<PlayerLayout>()).Where(p => p != null && p._Image.sprite != null)) {
+			sb.AppendLine(player.name + " picture: " + player._Image.sprite.name);
+		}
 		GameObject bgm = GameObject.Find("main_bgm");
 		if (bgm != null && bgm.GetComponent<AudioSource>().clip != null) {
 			AudioSource music = bgm.GetComponent<AudioSource>();
@@ -205,6 +213,20 @@ public static class Program {
 				.Where(t => t != null && t._SelectFilter.activeSelf)
 				.Select(t => t.name.Substring(4) + " " + t._HilightType);
 			sb.AppendLine("highlighted: " + string.Join(", ", lit));
+			Transform number = board.transform.childCount > 0 ? board.transform.GetChild(0).Find("Number") : null;
+			if (number != null) {
+				sb.AppendLine("numbers: " + (number.gameObject.activeSelf ? "shown" : "hidden"));
+			}
+			SceneGame scene = UnityEngine.Object.FindObjectsOfType<SceneGame>().FirstOrDefault();
+			if (scene != null && scene._HilightTV != null && scene._HilightTV.activeSelf) {
+				Vector3 at = scene._HilightTV.transform.position;
+				Transform tile = board.transform.Cast<Transform>().FirstOrDefault(t => t.position.x == at.x && t.position.y == at.y);
+				sb.AppendLine("tv highlight: " + (tile != null ? tile.name : "-"));
+			}
+			CustomInputModule module = UnityEngine.Object.FindObjectsOfType<CustomInputModule>().FirstOrDefault();
+			if (Game.instance._UseTwoControl && module != null && scene._RenderCamera != null) {
+				sb.AppendLine("joystick: " + module.submitButton + ", camera x " + scene._RenderCamera.transform.position.x);
+			}
 			bool blackTurn = Game.instance.current_board.GetColor() == Const.BLACK;
 			bool mine = Game.instance.IsPlayWithPlayer() || Game.instance.IsPlayerPlayBlack() == blackTurn;
 			sb.AppendLine("turn: " + (blackTurn ? "BLACK" : "WHITE") + (mine ? "" : " (AI)") + (board.GetEndGame() ? ", game over" : ""));

@@ -41,8 +41,14 @@ namespace UnityEngine
 		public static int frameCount;
 		public static bool quitRequested;
 
-		/// <summary>Work the frames still have to do: coroutines, a level to load, objects to destroy later.</summary>
-		public static bool HasPendingWork { get { return _coroutines.Count > 0 || _pendingLevel != null || _destroyQueue.Count > 0; } }
+		/// <summary>Work the frames still have to do: coroutines, a level to load, objects to destroy, scripts to start.</summary>
+		public static bool HasPendingWork
+		{
+			get {
+				return _coroutines.Count > 0 || _pendingLevel != null || _destroyQueue.Count > 0
+					|| Behaviours().Any(b => b._awoken && !b._started && b.isActiveAndEnabled);
+			}
+		}
 
 		/// <summary>Drops every object and setting of the engine, as a fresh start of the player does.</summary>
 		public static void Reset()
