@@ -38,7 +38,7 @@ namespace UnityEngine
 		static int _suspend;
 		static string _pendingLevel;
 
-		public static int frameCount;
+		static int frameCount;
 		public static bool quitRequested;
 
 		/// <summary>Work the frames still have to do: coroutines, a level to load, objects to destroy, scripts to start.</summary>
@@ -48,24 +48,6 @@ namespace UnityEngine
 				return _coroutines.Count > 0 || _pendingLevel != null || _destroyQueue.Count > 0
 					|| Behaviours().Any(b => b._awoken && !b._started && b.isActiveAndEnabled);
 			}
-		}
-
-		/// <summary>Drops every object and setting of the engine, as a fresh start of the player does.</summary>
-		public static void Reset()
-		{
-			foreach (GameObject root in _roots.ToList()) DestroyNow(root);
-			_roots.Clear();
-			_levels.Clear();
-			_destroyQueue.Clear();
-			_coroutines.Clear();
-			_touching.Clear();
-			_pendingLevel = null;
-			quitRequested = false;
-			frameCount = 0;
-			Time.time = 0f;
-			Application.loadedLevelName = "";
-			Resources.Clear();
-			Input.EndFrame();
 		}
 
 		public static void RegisterLevel(string name, Action build) { _levels[name] = build; }

@@ -62,8 +62,6 @@ namespace UnityEngine
 		internal bool _asset;
 		readonly Transform _transform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -152,10 +150,7 @@ namespace UnityEngine
 		public Transform transform { get { return _gameObject.transform; } }
 		public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-		public void SendMessage(string methodName, object value = null) { _gameObject.SendMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, object value = null) { _gameObject.BroadcastMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -202,7 +197,7 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 		public Quaternion rotation { get { return m_Rotation; } set { m_Rotation = value; } }
-		public Vector3 localEulerAngles { get { return m_Rotation.eulerAngles; } set { m_Rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { set { m_Rotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -263,7 +258,7 @@ namespace UnityEngine
 
 		public Vector2 anchoredPosition
 		{
-			get { return localPosition; }
+			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
 

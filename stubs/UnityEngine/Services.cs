@@ -104,7 +104,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
 
 		public static void Register(string path, Object asset) { _assets[path] = asset; }
-		internal static void Clear() { _assets.Clear(); }
 
 		public static Object Load(string path) { return _assets.TryGetValue(path, out Object asset) ? asset : null; }
 
@@ -161,7 +160,6 @@ namespace UnityEngine
 		public static TextWriter Output = Console.Out;
 
 		public static void Log(object message) { Output.WriteLine(message); }
-		public static void LogWarning(object message) { Output.WriteLine("warning: " + message); }
 		public static void LogError(object message) { Output.WriteLine("error: " + message); }
 		public static void LogException(Exception exception) { Output.WriteLine("exception: " + exception); }
 	}
@@ -229,9 +227,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { } // no sound output here
 	}
 
 	/// <summary>A parameter store: no state machine and no animation plays.</summary>
@@ -243,7 +239,6 @@ namespace UnityEngine
 		public bool GetBool(string name) { return _parameters.TryGetValue(name, out object v) && v is bool b && b; }
 		public void SetTrigger(string name) { _parameters[name] = true; }
 		public void SetInteger(string name, int value) { _parameters[name] = value; }
-		public int GetInteger(string name) { return _parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
 	}
 
 	public class Canvas : Behaviour { }
@@ -264,6 +259,5 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public Vector2 size = new Vector2(1f, 1f);
-		public bool isTrigger = true;
 	}
 }

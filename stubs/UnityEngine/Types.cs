@@ -9,7 +9,6 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public override string ToString() { return "(" + x + ", " + y + ")"; }
 	}
 
@@ -29,10 +28,7 @@ namespace UnityEngine
 	public struct Quaternion
 	{
 		public float x, y, z, w;
-		Vector3 _euler;
-
 		public static Quaternion identity { get { return new Quaternion { w = 1f }; } }
-		public Vector3 eulerAngles { get { return _euler; } }
 
 		public static Quaternion Euler(Vector3 e)
 		{
@@ -44,7 +40,6 @@ namespace UnityEngine
 				y = (float)(cx * sy * cz - sx * cy * sz),
 				z = (float)(cx * cy * sz - sx * sy * cz),
 				w = (float)(cx * cy * cz + sx * sy * sz),
-				_euler = e,
 			};
 		}
 	}
@@ -91,8 +86,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Escape, Return, Space, A, D, M, Q, R, T,
-		LeftArrow, RightArrow, UpArrow, DownArrow, LeftAlt, LeftControl,
-		Joystick1Button0, Joystick1Button1, Joystick2Button0, Joystick2Button1,
+		None, Escape, A, D, M, Q, R, T, LeftArrow, RightArrow, LeftAlt, LeftControl, Joystick1Button0, Joystick2Button0,
 	}
 }

@@ -163,10 +163,8 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
-	public class BaseInputModule : MonoBehaviour { }
-
 	/// <summary>Each frame: the submit button submits the selection, the axes move it along the navigation.</summary>
-	public class StandaloneInputModule : BaseInputModule
+	public class StandaloneInputModule : MonoBehaviour
 	{
 		public string horizontalAxis = "Horizontal";
 		public string verticalAxis = "Vertical";
