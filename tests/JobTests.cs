@@ -12,7 +12,7 @@ using Xunit;
 public class JobTests : Play {
 	[Fact]
 	public void Start_ShowsTheMenuWithMusicAndTheSavedTheme() {
-		string output = RunExample("screen", "{\"ints\":{\"MakTheme\":2},\"floats\":{},\"strings\":{}}");
+		string output = RunExample("screen", "{\"ints\":{\"MakTheme\":2},\"strings\":{}}");
 		Assert.StartsWith("== Menu ==", output);
 		Assert.Contains("ButtonSingle: Play vs AI", output);
 		Assert.Contains("pieces: _ui/_mak/marble/black", output);

@@ -372,7 +372,7 @@ namespace UnityEngine
 		static void StopCoroutines(Behaviour owner)
 		{
 			foreach (Coroutine c in _coroutines) {
-				if (c._owner == owner || ReferenceEquals(c._owner, owner)) c._done = true;
+				if (ReferenceEquals(c._owner, owner)) c._done = true;
 			}
 		}
 

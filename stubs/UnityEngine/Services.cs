@@ -32,7 +32,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -66,28 +65,32 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0) { return Data.ints.TryGetValue(key, out int v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Data.strings.TryGetValue(key, out string v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
+		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key); }
 
 		public static void SetInt(string key, int value)
 		{
-			DeleteKey(key);
+			Remove(key);
 			Data.ints[key] = value;
 			Save();
 		}
 
 		public static void SetString(string key, string value)
 		{
-			DeleteKey(key);
+			Remove(key);
 			Data.strings[key] = value;
 			Save();
 		}
 
 		public static void DeleteKey(string key)
 		{
-			Data.ints.Remove(key);
-			Data.floats.Remove(key);
-			Data.strings.Remove(key);
+			Remove(key);
 			Save();
+		}
+
+		static void Remove(string key)
+		{
+			Data.ints.Remove(key);
+			Data.strings.Remove(key);
 		}
 
 		public static void DeleteAll()
