@@ -70,7 +70,6 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(name);
 			RemoveRoot(go);
-			go._asset = true;
 			return go;
 		}
 

@@ -59,7 +59,6 @@ namespace UnityEngine
 		internal readonly List<Component> _components = new List<Component>();
 		internal bool _activeSelf = true;
 		internal bool _kept;
-		internal bool _asset;
 		readonly Transform _transform;
 
 		public GameObject(string name)
