@@ -278,10 +278,9 @@ namespace UnityEngine
 
 		static void Call(Behaviour b, string method) { Invoke(b, method, null, false); }
 
-		/// <summary>Calls a method of any visibility by name, as Unity's messages do; an exception is logged, not thrown.</summary>
-		internal static object Invoke(Component target, string method, object value, bool required)
+		// The methods of a type and its bases so named, of any visibility, with at most one parameter.
+		static MethodInfo[] Methods(Type type, string method)
 		{
-			Type type = target.GetType();
 			string key = type.FullName + ":" + method;
 			if (!_methods.TryGetValue(key, out MethodInfo[] found)) {
 				List<MethodInfo> list = new List<MethodInfo>();
@@ -292,9 +291,16 @@ namespace UnityEngine
 				found = list.ToArray();
 				_methods[key] = found;
 			}
+			return found;
+		}
+
+		/// <summary>Calls a method of any visibility by name, as Unity's messages do; an exception is logged, not thrown.</summary>
+		internal static object Invoke(Component target, string method, object value, bool required)
+		{
+			MethodInfo[] found = Methods(target.GetType(), method);
 			MethodInfo chosen = found.FirstOrDefault(m => m.GetParameters().Length == (value == null ? 0 : 1)) ?? found.FirstOrDefault();
 			if (chosen == null) {
-				if (required) Debug.LogError("Method '" + method + "' not found on " + type.Name);
+				if (required) Debug.LogError("Method '" + method + "' not found on " + target.GetType().Name);
 				return null;
 			}
 			try {
@@ -309,12 +315,7 @@ namespace UnityEngine
 		{
 			bool received = false;
 			foreach (MonoBehaviour mb in go._components.OfType<MonoBehaviour>().ToList()) {
-				Type t = mb.GetType();
-				bool has = false;
-				for (; t != null && t != typeof(Component); t = t.BaseType) {
-					has |= t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(m => m.Name == method);
-				}
-				if (has) {
+				if (Methods(mb.GetType(), method).Length > 0) {
 					received = true;
 					Invoke(mb, method, value, false);
 				}
