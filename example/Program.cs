@@ -158,6 +158,8 @@ public static class Program {
 		}
 	}
 
+	// What the game still does by itself. The hint search and the AI carousel's glide are private
+	// to their scripts, so the host reads those two fields, as a debugger would.
 	static bool Busy(out bool thinking) {
 		BoardScript board = UnityEngine.Object.FindObjectsOfType<BoardScript>().FirstOrDefault();
 		bool hint = board != null && (bool)typeof(BoardScript).GetField("_WaitForHint", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board);
