@@ -34,7 +34,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly List<Coroutine> _coroutines = new List<Coroutine>();
 		static readonly Dictionary<string, MethodInfo[]> _methods = new Dictionary<string, MethodInfo[]>();
-		static HashSet<string> _touching = new HashSet<string>();
+		static HashSet<(Collider2D, Collider2D)> _touching = new HashSet<(Collider2D, Collider2D)>();
 		static int _suspend;
 		static string _pendingLevel;
 
@@ -381,29 +381,19 @@ namespace UnityEngine
 		static void Triggers()
 		{
 			Collider2D[] colliders = FindAll<Collider2D>().Where(c => c.enabled).ToArray();
-			HashSet<string> touching = new HashSet<string>();
-			for (int i = 0; i < colliders.Length; i++) {
-				for (int j = i + 1; j < colliders.Length; j++) {
-					Collider2D a = colliders[i], b = colliders[j];
-					Vector3 d = a.transform.position - b.transform.position;
-					if (Math.Abs(d.x) > (a.size.x + b.size.x) / 2 || Math.Abs(d.y) > (a.size.y + b.size.y) / 2) continue;
-					touching.Add(Key(a, b));
-					SendMessage(a.gameObject, "OnTriggerStay2D", b);
-					SendMessage(b.gameObject, "OnTriggerStay2D", a);
-				}
-			}
+			HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 			foreach (Collider2D a in colliders) {
 				foreach (Collider2D b in colliders) {
-					if (_touching.Contains(Key(a, b)) && !touching.Contains(Key(a, b)) && a != b) SendMessage(a.gameObject, "OnTriggerExit2D", b);
+					Vector3 d = a.transform.position - b.transform.position;
+					if (a == b || Math.Abs(d.x) > (a.size.x + b.size.x) / 2 || Math.Abs(d.y) > (a.size.y + b.size.y) / 2) continue;
+					touching.Add((a, b));
+					SendMessage(a.gameObject, "OnTriggerStay2D", b);
 				}
 			}
+			foreach ((Collider2D a, Collider2D b) in _touching) {
+				if (!touching.Contains((a, b)) && colliders.Contains(a) && colliders.Contains(b)) SendMessage(a.gameObject, "OnTriggerExit2D", b);
+			}
 			_touching = touching;
-		}
-
-		static string Key(Collider2D a, Collider2D b)
-		{
-			int x = a.GetHashCode(), y = b.GetHashCode();
-			return x < y ? "#" + x + "#" + y + "#" : "#" + y + "#" + x + "#";
 		}
 
 		// ---- Instantiate: a deep copy whose references inside the original point at the copies ----
