@@ -240,6 +240,7 @@ public class SceneMenu : MonoBehaviour {
 
 	public void ContinueCancel()
 	{
+		_CanExit = true;
 		if(_IsAIMode) {
 			Game.instance.ClearSaveGame(Const.SAVE_GAME_AI);
 			HidePopup(_CanvasContinue);

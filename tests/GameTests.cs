@@ -174,6 +174,7 @@ public class GameTests : Play {
 		string screen = Do("click ButtonSingle", "click ButtonNewGame");
 		Assert.Contains("panels: PanelAI", screen);
 		Assert.False(PlayerPrefs.HasKey(Const.SAVE_GAME_AI));
+		Assert.Contains("popups: CanvasExit", Do("key Escape", "key Escape"));
 	}
 
 	[Fact]
