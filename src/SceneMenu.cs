@@ -310,6 +310,7 @@ public class SceneMenu : MonoBehaviour {
 		Helper.RateUs();
 		Helper.ClearSelected();
 		HidePopup(_CanvasRateUs);
+		_MoreSettings.GetComponent<SwapBoardsESC>()._Swap = true;
 	}
 
 	//More Settings

@@ -145,6 +145,7 @@ public class JobTests : Play {
 
 	[Fact]
 	public void BackKey_ExitPopupThenQuit() {
+		Assert.Contains("panels: PanelMenu", Do("click ButtonMore", "click ButtonRateUs", "click ButtonRate", "key Escape"));
 		Assert.Contains("popups: CanvasExit", Do("key Escape"));
 		Assert.DoesNotContain("popups:", Do("key Escape"));
 		Do("key Escape", "click ButtonExitYes");
