@@ -1001,6 +1001,7 @@ public class BoardScript : MonoBehaviour
                 Game.instance._ChangeTurn = false;
 			}
 		} else {
+			_CanUseHint = true;
 			if (Application.loadedLevelName.Equals("GameLandscape2")) {
 				ChangeControl();
 			}

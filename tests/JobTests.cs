@@ -69,6 +69,9 @@ public class JobTests : Play {
 		Continue("46w 53b 55b", 'B');
 		string screen = Do("click HintButton");
 		Assert.Matches("highlighted: .*39 HintDestination.*53 HintSource|highlighted: .*37 HintDestination.*55 HintSource", screen);
+		Level("Menu");
+		Do("click ButtonTwo", "click HintButton", "click tile40", "click tile33", "click tile17", "click tile24");
+		Assert.Contains("HintSource", Do("click HintButton"));
 	}
 
 	[Fact]
