@@ -66,6 +66,14 @@ public class RuleTests {
 	}
 
 	[Fact]
+	public void King_CapturesOnlyAnAdjacentPiece() {
+		Assert.True(At("19B 28w", 'B').CanJump());
+		Board far = At("19B 37w", 'B');
+		Assert.Empty(far.GetAllJump());
+		Assert.False(far.CanJump());
+	}
+
+	[Fact]
 	public void SaveAndLoad_KeepTheBoardTurnAndLastMove() {
 		Board board = At("46b 37w 21w 1w", 'B').GetAllMove()[0].board;
 		Board loaded = Board.Load(board.Save());

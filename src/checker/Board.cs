@@ -812,7 +812,7 @@ namespace checker
 					int next = Position.Encode (x, y);
 					byte next_cell = board[next];
 					if (next_cell == EMPTY) {
-						continue;
+						break;
 					}
 					if (!IsWhite(next_cell)) {
 						break;
@@ -843,7 +843,7 @@ namespace checker
 					int next = Position.Encode (x, y);
 					byte next_cell = board [next];
 					if (next_cell == EMPTY) {
-						continue;
+						break;
 					}
 					if (!IsBlack (next_cell)) {
 						break;
