@@ -91,10 +91,16 @@ public static class Program {
 			break;
 		case "axis":
 			string[] axis = arg.Split(' ');
-			Input.SetAxis(axis[0], float.Parse(axis[axis.Length - 1]));
+			if (!float.TryParse(axis[axis.Length - 1], out float value)) {
+				goto default;
+			}
+			Input.SetAxis(axis[0], value);
 			break;
 		case "wait":
-			Frames(float.Parse(arg));
+			if (!float.TryParse(arg, out float seconds)) {
+				goto default;
+			}
+			Frames(seconds);
 			break;
 		case "focus":
 			Engine.Focus(arg != "off");
@@ -115,7 +121,9 @@ public static class Program {
 			return GameObject.Find(name);
 		}
 		string plain = name.Substring(0, hash);
-		int n = int.Parse(name.Substring(hash + 1));
+		if (!int.TryParse(name.Substring(hash + 1), out int n)) {
+			return null;
+		}
 		return Engine.SceneObjects().Where(go => go.name == plain && go.activeInHierarchy).Skip(n).FirstOrDefault();
 	}
 

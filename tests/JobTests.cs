@@ -17,6 +17,9 @@ public class JobTests : Play {
 		Assert.Contains("ButtonSingle: Play vs AI", output);
 		Assert.Contains("pieces: _ui/_mak/marble/black", output);
 		Assert.Contains("music: _sound/background", output);
+		Assert.StartsWith("commands:", Program.Run("wait a moment"));
+		Assert.StartsWith("commands:", Program.Run("axis Horizontal"));
+		Assert.StartsWith("no object", Program.Run("click ThemeItem(Clone)#first"));
 	}
 
 	[Fact]
