@@ -30,13 +30,14 @@ public class ScrollRectSnap : MonoBehaviour, IDragHandler, IEndDragHandler {
 		_Scroll.inertia = false;
 
 		//calculate the screen point
-		if (_Screens > 0) {
+		if (_Screens > 1) {
 			_Points = new float[_Screens];
             _StepSize = 1f / (_Screens - 1);
             for (int i=0; i<_Screens; i++) {
                 _Points[i] = i * _StepSize;
             }
         }else {
+            _Points = new float[1];
             _Points[0] = 0;
         }
 

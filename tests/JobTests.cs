@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using checker;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // One test a job of the game, played through the example as a player would.
@@ -30,6 +31,14 @@ public class JobTests : Play {
 		Assert.Contains("ToggleBlack off, ToggleWhite on", screen);
 		Assert.Equal(4, PlayerPrefs.GetInt(Const.AI_LEVEL));
 		Assert.Equal(1, PlayerPrefs.GetInt(Const.CHECKER));
+		GameObject single = null;
+		Engine.Build(() => {
+			single = new GameObject("ScrollOne");
+			single.AddComponent<ScrollRect>();
+			single.AddComponent<ScrollRectSnap>()._PlayerPrefsname = "ScrollOne";
+		});
+		Program.Settle();
+		Assert.Equal(0f, single.GetComponent<ScrollRect>().horizontalNormalizedPosition);
 	}
 
 	[Fact]
