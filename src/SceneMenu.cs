@@ -351,7 +351,7 @@ public class SceneMenu : MonoBehaviour {
 
 	IEnumerator NoticeCheckVersion()
 	{
-		WWW www = new WWW("http://checkers-game.example/news/version.json");
+		WWW www = new WWW("https://checkers-game.example/news/version.json");
 		yield return www;
 
 		if (!string.IsNullOrEmpty(www.error))
@@ -385,12 +385,12 @@ public class SceneMenu : MonoBehaviour {
 		string notice_name;
 		if(!tv)
 		{
-			_NoticeLoader = new RemoteBundleLoader("http://cdn.example/checkers/news/"+version);
+			_NoticeLoader = new RemoteBundleLoader("https://cdn.example/checkers/news/"+version);
 			notice_name = "notice.prefab";
 		}
 		else
 		{
-			_NoticeLoader = new RemoteBundleLoader("http://cdn.example/checkers/news/"+version);
+			_NoticeLoader = new RemoteBundleLoader("https://cdn.example/checkers/news/"+version);
 			notice_name = "notice_tv.prefab";
 		}
         yield return _NoticeLoader.Setup((float progress, int current_step, int total_step) => {

@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using checker;
@@ -170,31 +174,54 @@ public class JobTests : Play {
 
 	[Fact]
 	public void News_NoticeFromTheServerAtTheFirstMenu() {
-		using (HttpListener server = new HttpListener()) {
-			int port = 18000 + Environment.ProcessId % 1000;
-			server.Prefixes.Add("http://*:" + port + "/");
-			server.Start();
-			new Thread(() => {
-				while (server.IsListening) {
-					HttpListenerContext context;
-					try {
-						context = server.GetContext();
-					} catch (HttpListenerException) {
-						return;
-					}
-					string url = context.Request.RawUrl;
-					string body = url == "http://checkers-game.example/news/version.json" ? "{\"portrait\":{\"android\":\"7\"},\"landscape\":{\"android\":\"7\"}}"
-						: url == "http://cdn.example/checkers/news/7/notice" ? "Gold checkers are here" : null;
-					context.Response.StatusCode = body == null ? 404 : 200;
-					byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
-					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-					context.Response.Close();
+		// The news servers, over TLS behind a local proxy, with a certificate that only this run trusts.
+		using RSA key = RSA.Create(2048);
+		CertificateRequest request = new CertificateRequest("CN=checkers news", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+		SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+		names.AddDnsName("checkers-game.example");
+		names.AddDnsName("cdn.example");
+		request.CertificateExtensions.Add(names.Build());
+		using X509Certificate2 certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+		string trusted = Path.Combine(Path.GetTempPath(), "checkers-news-" + Guid.NewGuid() + ".pem");
+		File.WriteAllText(trusted, certificate.ExportCertificatePem());
+		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+		server.Start();
+		new Thread(() => {
+			while (true) {
+				try {
+					using TcpClient client = server.AcceptTcpClient();
+					using NetworkStream net = client.GetStream();
+					string host = RequestLine(net).Split(' ')[1].Split(':')[0];
+					net.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+					using SslStream tls = new SslStream(net);
+					tls.AuthenticateAsServer(certificate);
+					string url = "https://" + host + RequestLine(tls).Split(' ')[1];
+					string body = url == "https://checkers-game.example/news/version.json" ? "{\"portrait\":{\"android\":\"7\"},\"landscape\":{\"android\":\"7\"}}"
+						: url == "https://cdn.example/checkers/news/7/notice" ? "Gold checkers are here" : null;
+					tls.Write(Encoding.ASCII.GetBytes((body == null ? "HTTP/1.1 404 Not Found" : "HTTP/1.1 200 OK") + "\r\nContent-Length: " + (body ?? "").Length + "\r\nConnection: close\r\n\r\n" + body));
+				} catch (SocketException) {
+					return;
+				} catch (Exception) {
 				}
-			}).Start();
-			string output = RunExample("click Button", null, "HTTP_PROXY", "http://127.0.0.1:" + port);
+			}
+		}).Start();
+		try {
+			string output = RunExample("click Button", null, "HTTP_PROXY", "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port, "SSL_CERT_FILE", trusted);
 			Assert.Contains("News: Gold checkers are here", output);
 			Assert.Contains("selected: ButtonSingle", output);
+		} finally {
+			server.Stop();
 		}
+	}
+
+	// The first line of a request, read up to the blank line that ends its head.
+	static string RequestLine(Stream stream) {
+		StringBuilder head = new StringBuilder();
+		int next;
+		while (!head.ToString().EndsWith("\r\n\r\n") && (next = stream.ReadByte()) >= 0) {
+			head.Append((char)next);
+		}
+		return head.ToString().Split('\r')[0];
 	}
 
 	[Fact]
