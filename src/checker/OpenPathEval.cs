@@ -98,7 +98,7 @@ namespace checker
 			
 			int enemy_path = 0;
 			if (board [49] == Board.WHITE) {
-				if (!Board.IsBlack (board [56])) {
+				if (!Board.IsBlack (board [56]) || !Board.IsBlack (board [58])) {
 					score -= OPEN_PATH_1;
 				}
 			}
