@@ -144,6 +144,7 @@ public class SceneMenu : MonoBehaviour {
 				}
 				if(_Joy1Ready && _Joy2Ready)
 				{
+					_JoyDetectKey = false;
 					LoadTVTwoPlayer(true);
 				}
 			}
