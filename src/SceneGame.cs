@@ -446,7 +446,12 @@ public class SceneGame : MonoBehaviour
     {
         WWW www = new WWW((string)url);
         yield return www;
-        Game.instance._P1ImgGS = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height),
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            yield break;
+        }
+        Texture2D texture = www.texture;
+        Game.instance._P1ImgGS = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height),
             new Vector2(0.5f, 0.5f));
         Game.instance.UpdateP1Data();
     }

@@ -299,8 +299,13 @@ public class SceneMenu : MonoBehaviour {
 	{
 		WWW www = new WWW((string)url);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			yield break;
+		}
 
-		Game.instance._P1ImgGS = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+		Texture2D texture = www.texture;
+		Game.instance._P1ImgGS = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 		Game.instance.UpdateP1Data();
 	}
 
