@@ -62,8 +62,8 @@ public class PlayerLayout : MonoBehaviour {
     public void SetRotation()
     {
         Transform img = _ImgRect.GetChild(0);
-        img.rotation = Quaternion.Euler(new Vector3(180, img.rotation.y, img.rotation.z));
-        _BoardRect.rotation = Quaternion.Euler(new Vector3(_BoardRect.rotation.x, _BoardRect.rotation.y, 180));
+        img.rotation = Quaternion.Euler(new Vector3(180, img.eulerAngles.y, img.eulerAngles.z));
+        _BoardRect.rotation = Quaternion.Euler(new Vector3(_BoardRect.eulerAngles.x, _BoardRect.eulerAngles.y, 180));
         _BoardRect.pivot = new Vector2(_BoardRect.pivot.x, 0);        
     } 
 

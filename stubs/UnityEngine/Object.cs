@@ -196,6 +196,19 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 		public Quaternion rotation { get { return m_Rotation; } set { m_Rotation = value; } }
+
+		/// <summary>The rotation as Euler degrees (0..360), in the order Quaternion.Euler applies them: z, x, then y.</summary>
+		public Vector3 eulerAngles
+		{
+			get {
+				Quaternion q = m_Rotation;
+				double x = Math.Asin(Math.Clamp(2 * (q.w * q.x - q.y * q.z), -1.0, 1.0));
+				double y = Math.Atan2(2 * (q.x * q.z + q.w * q.y), 1 - 2 * (q.x * q.x + q.y * q.y));
+				double z = Math.Atan2(2 * (q.x * q.y + q.w * q.z), 1 - 2 * (q.x * q.x + q.z * q.z));
+				Func<double, float> degrees = r => (float)((r * 180 / Math.PI + 360) % 360);
+				return new Vector3(degrees(x), degrees(y), degrees(z));
+			}
+		}
 		public Vector3 localEulerAngles { set { m_Rotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
