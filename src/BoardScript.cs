@@ -656,6 +656,7 @@ public class BoardScript : MonoBehaviour
 		if (m == null) {
 			return;
 		}
+		_WaitForHint = false;
 		
 		_Game.NextTurn(m.board, _HosMove);
 		UpdateBoard(null);
@@ -680,6 +681,7 @@ public class BoardScript : MonoBehaviour
 		if (m == null) {
 			return;
 		}
+		_WaitForHint = false;
 		_Game.NextTurn(m.board, false);
 		UpdateBoard(m);
 		UpdateMak(m, m.board, allJump.Count);
