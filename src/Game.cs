@@ -59,8 +59,8 @@ public class Game {
 	public float _P1Time = 0.0F;
 	public float _P2Time = 0.0F;
 	public bool _IsTimePaused = false;
-	public PlayerData _P1 = new PlayerData(PlayerType.PLAYER, GameText.TXT_PLAYER, 1, Resources.Load<Sprite>("_ui/_player/user1"));
-	public PlayerData _P2 = new PlayerData(PlayerType.AI, AIDB.GetName(1), 2, Resources.Load<Sprite>(AIDB.GetImageProfile(1)));
+	public PlayerData _P1 = new PlayerData(PlayerType.PLAYER, GameText.TXT_PLAYER, Const.BLACK, Resources.Load<Sprite>("_ui/_player/user1"));
+	public PlayerData _P2 = new PlayerData(PlayerType.AI, AIDB.GetName(1), Const.WHITE, Resources.Load<Sprite>(AIDB.GetImageProfile(1)));
 	public List<AIData> _AILV = new List<AIData>{						
 			new AIData(true, 100, 2, 0, 2),
 			new AIData(true, 0, 2, 0, 2),
@@ -102,7 +102,7 @@ public class Game {
 		return _P2._Type == PlayerType.AI;
 	}
 	public bool IsPlayerPlayBlack() {
-		return _P1._Color == 1;
+		return _P1._Color == Const.BLACK;
 	}
 	public SoundManager GetSoundManager() {
 		return _SoundManager;
@@ -231,13 +231,13 @@ public class Game {
 		
 		if (_p2_type == PlayerType.PLAYER) {
 			_P1 = new PlayerData(PlayerType.PLAYER, GameText.TXT_PLAYER + " 1", _p1_color, Resources.Load<Sprite>("_ui/_player/user1"));
-			_P2 = new PlayerData(PlayerType.PLAYER, GameText.TXT_PLAYER + " 2", _p1_color == 1 ? 2 : 1, Resources.Load<Sprite>("_ui/_player/user2"));
+			_P2 = new PlayerData(PlayerType.PLAYER, GameText.TXT_PLAYER + " 2", _p1_color == Const.BLACK ? Const.WHITE : Const.BLACK, Resources.Load<Sprite>("_ui/_player/user2"));
 		} else if (_p2_type == PlayerType.AI) {
 			int _cur_ai_lv = PlayerPrefs.GetInt(Const.AI_LEVEL, Const.AI_LEVEL_DEFAULT_VALUE);
 			_SelectedAI = _AILV[_cur_ai_lv];
 
 			_P1 = new PlayerData(PlayerType.PLAYER, GameText.TXT_PLAYER + " 1", _p1_color, Resources.Load<Sprite>("_ui/_player/user1"));
-			_P2 = new PlayerData(PlayerType.AI, AIDB.GetName(_cur_ai_lv), _p1_color == 1 ? 2 : 1, Resources.Load<Sprite>(AIDB.GetImageProfile(_cur_ai_lv)));
+			_P2 = new PlayerData(PlayerType.AI, AIDB.GetName(_cur_ai_lv), _p1_color == Const.BLACK ? Const.WHITE : Const.BLACK, Resources.Load<Sprite>(AIDB.GetImageProfile(_cur_ai_lv)));
 		}
 		
 		_P1Time = float.Parse(_one["p1_time"].ToString());

@@ -234,8 +234,8 @@ public class SceneGame : MonoBehaviour
         ShowPopup(_canvasEndgame);
         if (Game.instance.IsPlayWithAI())
         {
-            if ((Game.instance.IsPlayerPlayBlack() && color == 1) ||
-                (!Game.instance.IsPlayerPlayBlack() && color == 2))
+            if ((Game.instance.IsPlayerPlayBlack() && color == Const.BLACK) ||
+                (!Game.instance.IsPlayerPlayBlack() && color == Const.WHITE))
             {
                 Game.instance.GetSoundManager().playAudioClip(SoundManager.SoundType.PLAY_PHASE_END_LOSE);
                 _EndgameText.text = GameText.TXT_YOU_LOSE;
@@ -250,7 +250,7 @@ public class SceneGame : MonoBehaviour
         else if (Game.instance.IsPlayWithPlayer())
         {
             Game.instance.GetSoundManager().playAudioClip(SoundManager.SoundType.PLAY_PHASE_END);
-            if (color == 1)
+            if (color == Const.BLACK)
             {
                 _EndgameText.text = GameText.TXT_WHITE_WINS;
                 _MakBlack.SetActive(false);
@@ -313,16 +313,16 @@ public class SceneGame : MonoBehaviour
         if (Game.instance.IsPlayWithAI())
         {
             Game.instance._P1 = new Game.PlayerData(Game.instance._P1._Type, Game.instance._P1._Name,
-                (Game.instance._P1._Color == 1) ? 2 : 1, Game.instance._P1._Image);
+                (Game.instance._P1._Color == Const.BLACK) ? Const.WHITE : Const.BLACK, Game.instance._P1._Image);
             Game.instance._P2 = new Game.PlayerData(Game.instance._P2._Type, Game.instance._P2._Name,
-                (Game.instance._P2._Color == 1) ? 2 : 1, Game.instance._P2._Image);
+                (Game.instance._P2._Color == Const.BLACK) ? Const.WHITE : Const.BLACK, Game.instance._P2._Image);
         }
         else if (Game.instance.IsPlayWithPlayer())
         {
             Game.instance._P1 = new Game.PlayerData(Game.instance._P1._Type, Game.instance._P1._Name,
-                (Game.instance._P1._Color == 1) ? 2 : 1, Game.instance._P1._Image);
+                (Game.instance._P1._Color == Const.BLACK) ? Const.WHITE : Const.BLACK, Game.instance._P1._Image);
             Game.instance._P2 = new Game.PlayerData(Game.instance._P2._Type, Game.instance._P2._Name,
-                (Game.instance._P2._Color == 1) ? 2 : 1, Game.instance._P2._Image);
+                (Game.instance._P2._Color == Const.BLACK) ? Const.WHITE : Const.BLACK, Game.instance._P2._Image);
         }
         Game.instance.NewGameBoard(Game.instance._P1, Game.instance._P2);
         Game.instance._IsTimePaused = false;

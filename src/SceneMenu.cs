@@ -163,8 +163,8 @@ public class SceneMenu : MonoBehaviour {
 	{
 		//named
 		Game.instance.GetSoundManager().playAudioClip(SoundManager.SoundType.CLICK);
-		Game.PlayerData p1 = new Game.PlayerData(Game.PlayerType.PLAYER, GameText.TXT_PLAYER+" 1", 1, Resources.Load<Sprite> ("_ui/_player/user1"));
-		Game.PlayerData p2 = new Game.PlayerData(Game.PlayerType.PLAYER, GameText.TXT_PLAYER+" 2", 2, Resources.Load<Sprite> ("_ui/_player/user2"));
+		Game.PlayerData p1 = new Game.PlayerData(Game.PlayerType.PLAYER, GameText.TXT_PLAYER+" 1", Const.BLACK, Resources.Load<Sprite> ("_ui/_player/user1"));
+		Game.PlayerData p2 = new Game.PlayerData(Game.PlayerType.PLAYER, GameText.TXT_PLAYER+" 2", Const.WHITE, Resources.Load<Sprite> ("_ui/_player/user2"));
 		//create new gameboard
 		Game.instance.NewGameBoard(p1, p2);
 		//load game
@@ -185,8 +185,8 @@ public class SceneMenu : MonoBehaviour {
 		//start game
 		Game.instance.GetSoundManager().playAudioClip(SoundManager.SoundType.CLICK);
 		//named
-		Game.PlayerData p1 = new Game.PlayerData(Game.PlayerType.PLAYER, GameText.TXT_PLAYER, checker == 0 ? 1 : 2, Resources.Load<Sprite> ("_ui/_player/user1"));
-		Game.PlayerData p2 = new Game.PlayerData(Game.PlayerType.AI, AIDB.GetName(ai_lev), checker == 0 ? 2 : 1, Resources.Load<Sprite> (AIDB.GetImageProfile(ai_lev)));
+		Game.PlayerData p1 = new Game.PlayerData(Game.PlayerType.PLAYER, GameText.TXT_PLAYER, checker == 0 ? Const.BLACK : Const.WHITE, Resources.Load<Sprite> ("_ui/_player/user1"));
+		Game.PlayerData p2 = new Game.PlayerData(Game.PlayerType.AI, AIDB.GetName(ai_lev), checker == 0 ? Const.WHITE : Const.BLACK, Resources.Load<Sprite> (AIDB.GetImageProfile(ai_lev)));
 		//create new gameboard
 		Game.instance.NewGameBoard(p1, p2);
 		//load game

@@ -18,7 +18,7 @@ public class Timer : MonoBehaviour
 	
 	void Update () 
 	{
-		if(_IsBlack && Game.instance.current_board.GetColor() == 1)
+		if(_IsBlack && Game.instance.current_board.GetColor() == Const.BLACK)
 		{
 			if(!_Hilight.activeInHierarchy)
 			{
@@ -36,7 +36,7 @@ public class Timer : MonoBehaviour
 				}
 			}
 		}
-		else if(!_IsBlack && Game.instance.current_board.GetColor() == 2)
+		else if(!_IsBlack && Game.instance.current_board.GetColor() == Const.WHITE)
 		{
 			if(!_Hilight.activeInHierarchy)
 			{
