@@ -297,11 +297,11 @@ namespace checker
 			int occupied = 0;
 			for (int i = 0; i < 16; ++i)
 			{
-				if (tile[i] == 2)
+				if (tile[i] == Board.WHITE)
 				{
 					++occupied;
 				}
-				if (tile[63 - i] == 1)
+				if (tile[63 - i] == Board.BLACK)
 				{
 					++occupied;
 				}
@@ -373,7 +373,7 @@ namespace checker
 						color = root.GetColor();
 					}
 					bool condition;
-					if (color == 1)
+					if (color == Board.BLACK)
 					{
 						condition = !AllJumpNotScoreLessThan(jml, score);
 					}
@@ -480,12 +480,12 @@ namespace checker
 
 		private static int ToBoardColor(int color)
 		{
-			return color < 0 ? 2 : 1;
+			return color < 0 ? Board.WHITE : Board.BLACK;
 		}
 
 		private static int FromBoardColor(int color)
 		{
-			return color == 1 ? 1 : -1;
+			return color == Board.BLACK ? 1 : -1;
 		}
 	}
 }

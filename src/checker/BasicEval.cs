@@ -11,19 +11,19 @@ namespace checker
 			{
 				switch (tiles[i])
 				{
-				case 1:
+				case Board.BLACK:
 					score += 1000;
 					black++;
 					break;
-				case 5:
+				case Board.BLACK_KING:
 					score += 1900;
 					black++;
 					break;
-				case 2:
+				case Board.WHITE:
 					score -= 1000;
 					white++;
 					break;
-				case 6:
+				case Board.WHITE_KING:
 					score -= 1900;
 					white++;
 					break;

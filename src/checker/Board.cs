@@ -379,7 +379,7 @@ namespace checker
 
         //空でないか
         public static bool IsOccupied(byte cell) {
-            return (cell & 3) != 0;
+            return (cell & (BLACK | WHITE)) != 0;
         }
 
         //黒か？
@@ -394,7 +394,7 @@ namespace checker
 
         //キングか？
 		public static bool IsKing(byte cell) {
-            return (cell & 4) != 0;
+            return (cell & KING_BIT) != 0;
 		}
 
         //空か？
