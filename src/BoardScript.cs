@@ -762,10 +762,10 @@ public class BoardScript : MonoBehaviour
 			int checkWhiteHos = 0;
 			int checkBlackHos = 0;
 			for (int i=0; i<BOARDSIZE*BOARDSIZE; i++) {
-				if (Helper.BoardToMakType(_Game.current_board.GetTile(i))==2) {
+				if (Helper.BoardToMakType(_Game.current_board.GetTile(i))==Helper.BoardToMakType(Const.BLACK_KING)) {
 					checkWhiteHos++;
 				}
-				if (Helper.BoardToMakType(_Game.current_board.GetTile(i))==3) {
+				if (Helper.BoardToMakType(_Game.current_board.GetTile(i))==Helper.BoardToMakType(Const.WHITE_KING)) {
 					checkBlackHos++;
 				} 
 			}
@@ -1097,10 +1097,10 @@ public class BoardScript : MonoBehaviour
 		for (int i=0; i<BOARDSIZE*BOARDSIZE; i++) {
 			int type = Helper.BoardToMakType(_Game.current_board.GetTile(i));
 			switch(type) {
-			case 0: return;
-			case 1: return;
-			case 2: countNoHos++; break;
-			case 3: countHos++; break;
+			case (int)MakScript.MakType.BLACK: return;
+			case (int)MakScript.MakType.WHITE: return;
+			case (int)MakScript.MakType.BLACK_KING: countNoHos++; break;
+			case (int)MakScript.MakType.WHITE_KING: countHos++; break;
 			}
 			if (countNoHos > 1 || countHos > 1 ) {
 				return;

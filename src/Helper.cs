@@ -11,14 +11,14 @@ public static class Helper {
 	}
 	public static int BoardToMakType(int b) {
 		switch (b) {
-		case 1:
-			return 0;
-		case 2:
-			return 1;
-		case 5:
-			return 2;
-		case 6:
-			return 3;
+		case Const.BLACK:
+			return (int)MakScript.MakType.BLACK;
+		case Const.WHITE:
+			return (int)MakScript.MakType.WHITE;
+		case Const.BLACK_KING:
+			return (int)MakScript.MakType.BLACK_KING;
+		case Const.WHITE_KING:
+			return (int)MakScript.MakType.WHITE_KING;
 		default:
 			return -1;
 		}

@@ -30,17 +30,17 @@ public class MakScript : MonoBehaviour {
 		_Data._Tile = tile;
 		_BackupType = _Data._Type;
 		switch (type) {
-		case 0:
+		case (int)MakType.BLACK:
 			_Data._Type = MakType.BLACK;
 			_Pic.sprite = _Black;
 			_King.sprite = _BlackKing;
 			break;
-		case 1:
+		case (int)MakType.WHITE:
 			_Data._Type = MakType.WHITE;
 			_Pic.sprite = _White;
 			_King.sprite = _WhiteKing;
 			break;
-		case 2:
+		case (int)MakType.BLACK_KING:
 			_Data._Type = MakType.BLACK_KING;
 			_King.sprite = _Black;
 
@@ -52,7 +52,7 @@ public class MakScript : MonoBehaviour {
 			}
 			
 			break;
-		case 3:
+		case (int)MakType.WHITE_KING:
 			_Data._Type = MakType.WHITE_KING;
 			_King.sprite = _White;
 
