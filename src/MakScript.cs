@@ -48,7 +48,7 @@ public class MakScript : MonoBehaviour {
 				_Pic.sprite = _BlackKing;
 			} else {
 				_Anim.enabled = true;
-				Game.instance.GetSoundManager().playAudioClip(16 + Random.NextInt(0, 3));
+				Game.instance.GetSoundManager().playAudioClip((int)SoundManager.SoundType.HORSE_1 + Random.NextInt(0, 3));
 			}
 			
 			break;
@@ -60,7 +60,7 @@ public class MakScript : MonoBehaviour {
 				_Pic.sprite = _WhiteKing;
 			} else {
 				_Anim.enabled = true;
-				Game.instance.GetSoundManager().playAudioClip(16 + Random.NextInt(0, 3));
+				Game.instance.GetSoundManager().playAudioClip((int)SoundManager.SoundType.HORSE_1 + Random.NextInt(0, 3));
 			}
 			break;
 		default:
@@ -90,19 +90,19 @@ public class MakScript : MonoBehaviour {
 		
 		if (jump == 0) {
 			Game.instance._LastMove = tile_dst;
-			Game.instance.GetSoundManager().playAudioClip(4 + Random.NextInt(_offset, _offset + 3));
+			Game.instance.GetSoundManager().playAudioClip((int)SoundManager.SoundType.MOVE_D_1 + Random.NextInt(_offset, _offset + 3));
 			iTween.MoveTo(gameObject, iTween.Hash("position", dst, "time", 0.4F, "easetype", "easeOutExpoMod", "oncomplete", "WaitSetup"));
 		} else {
 			Game.instance._LastMove = tile_dst;
 
 			if (Game.instance._EatCount == 0) {
-				Game.instance.GetSoundManager().playAudioClip(10 + Random.NextInt(0, 2));
+				Game.instance.GetSoundManager().playAudioClip((int)SoundManager.SoundType.EAT1 + Random.NextInt(0, 2));
 				StepEffect(1);
 			} else if (Game.instance._EatCount == 1) {
-				Game.instance.GetSoundManager().playAudioClip(12 + Random.NextInt(0, 2));
+				Game.instance.GetSoundManager().playAudioClip((int)SoundManager.SoundType.EAT2 + Random.NextInt(0, 2));
 				StepEffect(2);
 			} else if (Game.instance._EatCount > 1) {
-				Game.instance.GetSoundManager().playAudioClip(14 + Random.NextInt(0, 2));
+				Game.instance.GetSoundManager().playAudioClip((int)SoundManager.SoundType.EAT3 + Random.NextInt(0, 2));
 				StepEffect(3);
 			}
 
