@@ -763,14 +763,14 @@ public class BoardScript : MonoBehaviour
 			int checkBlackHos = 0;
 			for (int i=0; i<BOARDSIZE*BOARDSIZE; i++) {
 				if (Helper.BoardToMakType(_Game.current_board.GetTile(i))==Helper.BoardToMakType(Const.BLACK_KING)) {
-					checkWhiteHos++;
+					checkBlackHos++;
 				}
 				if (Helper.BoardToMakType(_Game.current_board.GetTile(i))==Helper.BoardToMakType(Const.WHITE_KING)) {
-					checkBlackHos++;
+					checkWhiteHos++;
 				} 
 			}
-			if ( ( Game.instance.IsPlayerPlayBlack() && checkBlackHos > 0 ) ||
-			    ( !Game.instance.IsPlayerPlayBlack() && checkWhiteHos > 0 ) ) {
+			if ( ( Game.instance.IsPlayerPlayBlack() && checkWhiteHos > 0 ) ||
+			    ( !Game.instance.IsPlayerPlayBlack() && checkBlackHos > 0 ) ) {
 				Game.instance._EnemyNoHos = false;
 			}
 		}
@@ -1092,21 +1092,21 @@ public class BoardScript : MonoBehaviour
 		if (_Game.current_board.GetAllJump().Count > 0) {
 			return;
 		}
-		int countNoHos = 0;
-		int countHos = 0;
+		int countBlackHos = 0;
+		int countWhiteHos = 0;
 		for (int i=0; i<BOARDSIZE*BOARDSIZE; i++) {
 			int type = Helper.BoardToMakType(_Game.current_board.GetTile(i));
 			switch(type) {
 			case (int)MakScript.MakType.BLACK: return;
 			case (int)MakScript.MakType.WHITE: return;
-			case (int)MakScript.MakType.BLACK_KING: countNoHos++; break;
-			case (int)MakScript.MakType.WHITE_KING: countHos++; break;
+			case (int)MakScript.MakType.BLACK_KING: countBlackHos++; break;
+			case (int)MakScript.MakType.WHITE_KING: countWhiteHos++; break;
 			}
-			if (countNoHos > 1 || countHos > 1 ) {
+			if (countBlackHos > 1 || countWhiteHos > 1 ) {
 				return;
 			}
 		}
-		if (countNoHos == 1 && countHos == 1) {
+		if (countBlackHos == 1 && countWhiteHos == 1) {
 			_Draw = true;
 		}
 	}
@@ -1384,8 +1384,8 @@ public class BoardScript : MonoBehaviour
 
     private void SetTutorialStateSameTrick() {
         bool isAiModeAndTrick24Or25 = (Helper.ShowDrawCount() == 25 || Helper.ShowDrawCount() == 24) && Game.instance.IsPlayWithAI();
-        bool isPlayerModeAndTrick24 = (Helper.ShowDrawCount() == 25) && Game.instance.IsPlayWithPlayer();
-        if (isAiModeAndTrick24Or25 || isPlayerModeAndTrick24) {
+        bool isPlayerModeAndTrick25 = (Helper.ShowDrawCount() == 25) && Game.instance.IsPlayWithPlayer();
+        if (isAiModeAndTrick24Or25 || isPlayerModeAndTrick25) {
             Game.instance._TutorialState = Const.TUT_SAME_TRICKS;
         }
     }
