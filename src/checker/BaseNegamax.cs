@@ -233,15 +233,15 @@ namespace checker
 				ReorderMove(root, ml);
 			}
 
-			int best1 = -INFINITE;
+			int best_score = -INFINITE;
 			Move best_move = null;
 			foreach (var m in ml)
 			{
 				int score = -Negamax(m.board, ttl - 1, -beta, -alpha, -color);
-				if (score > best1)
+				if (score > best_score)
 				{
 					m.board = null; // release unused memory
-					best1 = score;
+					best_score = score;
 					best_move = m;
 				}
 				if (score > alpha)
@@ -257,7 +257,7 @@ namespace checker
 					DateTime now = DateTime.Now;
 					if (now >= timeout)
 					{
-						return best1;
+						return best_score;
 					}
 				}
 			}
@@ -270,14 +270,14 @@ namespace checker
 					node = new TranspositionEntry();
 				}
 				node.hash = key;
-				node.value = best1;
+				node.value = best_score;
 				node.best_move = best_move;
 				node.ttl = ttl;
-				if (best1 <= origAlpha)
+				if (best_score <= origAlpha)
 				{
 					node.type = EntryType.UPPER;
 				}
-				else if (best1 >= beta)
+				else if (best_score >= beta)
 				{
 					node.type = EntryType.LOWER;
 				}
@@ -288,7 +288,7 @@ namespace checker
 				nodeHash[node_index] = node;
 			}
 
-			return best1;
+			return best_score;
 		}
 
 		private static bool IsOpening(Board b)
@@ -351,13 +351,13 @@ namespace checker
 				int order = 0;
 
 				// Order Heuristic
-				byte tmp = root.GetTile(m.src);
-				byte tmp1 = m.board.GetTile(m.dst);
-				if (tmp != tmp1)
+				byte src_tile = root.GetTile(m.src);
+				byte dst_tile = m.board.GetTile(m.dst);
+				if (src_tile != dst_tile)
 				{
 					order += 100;
 				}
-				if (!Board.IsKing(tmp1))
+				if (!Board.IsKing(dst_tile))
 				{
 					order += 10;
 				}
