@@ -174,7 +174,7 @@ public class BoardScript : MonoBehaviour
         }
         
         for (int i=0; i<BOARDSIZE*BOARDSIZE; i++) {
-			GameObject go = Instantiate(IsBlackTile(i) ? _BlackTile : _WhiteTile) as GameObject;
+			GameObject go = Instantiate(IsBlackTile(i) ? _BlackTile : _WhiteTile);
 			go.name = "tile"+i;
 			Transform t = go.transform.Find("Number");
 			if (t != null) {
@@ -781,7 +781,7 @@ public class BoardScript : MonoBehaviour
 		Vector2 vectorPosReverse = new Vector2(_Pixel/2+((63-pos)%8)*_Pixel,-(_Pixel/2)-((63-pos)/8*_Pixel));
 		if (type == Helper.BoardToMakType(Const.BLACK) || type == Helper.BoardToMakType(Const.BLACK_KING)) {
 			RectTransform rt = _MakParent.GetComponent<RectTransform>();
-			GameObject go = Instantiate(_MakTile) as GameObject;
+			GameObject go = Instantiate(_MakTile);
 			RectTransform trans = go.GetComponent<RectTransform>();
 			trans.SetParent(rt,false);
 			if (Game.instance.IsPlayerPlayBlack()) {
@@ -800,7 +800,7 @@ public class BoardScript : MonoBehaviour
 			_ListMak.Add(go);
 		} else if (type == Helper.BoardToMakType(Const.WHITE) || type == Helper.BoardToMakType(Const.WHITE_KING)) {
 			RectTransform rt = _MakParent.GetComponent<RectTransform>();
-			GameObject go = Instantiate(_MakTile) as GameObject;
+			GameObject go = Instantiate(_MakTile);
 			RectTransform trans = go.GetComponent<RectTransform>();
 			trans.SetParent(rt,false);
 			if (Game.instance.IsPlayerPlayBlack()) {

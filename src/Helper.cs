@@ -37,7 +37,7 @@ public static class Helper {
 		return min + ((max - min) * (((_min - _ratio) / (_min - _max))));
 	}
 	public static float AIScroll(float x) {
-		float _mid = (float)Screen.width / 2F;
+		float _mid = Screen.width / 2F;
 		float _show = 120F;
 		
 		float _length = Mathf.Abs(x - _mid);

@@ -24,7 +24,7 @@ public class PurchaseCheckerDisplay : MonoBehaviour
     {
         for (int i = 0; i < _NumberOfDisplay; i++)
         {
-            var item = Instantiate(_Prefab) as GameObject;
+            var item = Instantiate(_Prefab);
             item.transform.SetParent(this.gameObject.transform);
             item.transform.localScale = new Vector3(1, 1, 1);
             item.GetComponent<Toggle>().group = this.GetComponent<ToggleGroup>();

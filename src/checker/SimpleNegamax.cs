@@ -11,7 +11,7 @@ namespace checker
 				public SimpleNegamax (IEval e, int time, int ttl, int turn, bool random = true): base (e, time, ttl, random)
 				{
 						_RandomTurn = turn;
-						_Time = (int)Math.Round ((float)(time * 0.6f));
+						_Time = (int)Math.Round (time * 0.6f);
 				}
 
 				public Move Search (Board root)
