@@ -406,7 +406,7 @@ public class SceneGame : MonoBehaviour
         if (Application.loadedLevelName.Equals("Game"))
         {
             int endGames = PlayerPrefs.GetInt(Const.ENDGAMES);
-            bool rate = (PlayerPrefs.GetInt(Const.RATEUS, 1) == 0) ? false : true;
+            bool rate = PlayerPrefs.GetInt(Const.RATEUS, 1) != 0;
             if (endGames >= 3 && rate)
             {
                 Helper.ShowPopup(_CanvasRateUs, _BlocksInteract);

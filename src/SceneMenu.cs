@@ -379,7 +379,7 @@ public class SceneMenu : MonoBehaviour {
             yield break;
         }
 		
-		bool tv = Application.loadedLevelName.Equals("Menu") ? false : true;
+		bool tv = !Application.loadedLevelName.Equals("Menu");
 
 		yield return NoticeSetup(version, tv);
 	}

@@ -9,7 +9,7 @@ public class ShowNumber : MonoBehaviour {
 		} else {
 			if(PlayerPrefs.HasKey(Const.SHOW_NUMBER)) {
 				int num = PlayerPrefs.GetInt(Const.SHOW_NUMBER, 1);
-				transform.Find("Number").gameObject.SetActive(num == 1 ? true : false);
+				transform.Find("Number").gameObject.SetActive(num == 1);
 			} else {
 				transform.Find("Number").gameObject.SetActive(true);
 			}

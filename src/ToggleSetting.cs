@@ -11,7 +11,7 @@ public class ToggleSetting : MonoBehaviour , ISubmitHandler, IPointerClickHandle
     void Start()
 	{
 		Toggle toggle = GetComponent<Toggle>();
-		toggle.isOn = (PlayerPrefs.GetInt(_PlayerPrefsName,_On ? 1 : 0) == 0) ? false : true;
+		toggle.isOn = PlayerPrefs.GetInt(_PlayerPrefsName,_On ? 1 : 0) != 0;
 		toggle.animator.SetBool("IsOn",toggle.isOn);
 	}
 
