@@ -66,7 +66,7 @@ public class SceneMenu : MonoBehaviour {
 		if(_TxtRateUs != null) _TxtRateUs.text = GameText.TXT_RATE_US;
 		if(_Joy1Text != null) _Joy1Text.text = _Joy1TextDefault;
 		if(_Joy2Text != null) _Joy2Text.text = _Joy2TextDefault;
-		if(_TxtOneJoy != null) _TxtOneJoy.text = "Use only one joystick";
+		if(_TxtOneJoy != null) _TxtOneJoy.text = GameText.TXT_ONE_JOY;
 	}
 
 	void Start () {
@@ -440,8 +440,8 @@ public class SceneMenu : MonoBehaviour {
 		_AiOption2.ChangeMak();
 	}
 
-	private string _Joy1TextDefault = "Joystick 1 press A";
-	private string _Joy2TextDefault = "Joystick 2 press A";
+	private string _Joy1TextDefault = GameText.TXT_JOY1_PRESS_A;
+	private string _Joy2TextDefault = GameText.TXT_JOY2_PRESS_A;
 	private bool _JoyDetectKey;
 	public void ShowControllerSetting()
 	{
