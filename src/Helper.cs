@@ -106,8 +106,7 @@ public static class Helper {
 	}
 
 	public static int ShowDrawCount(){
-		int count = 32 - Game.instance._DrawCount;
-		return count;
+		return 32 - Game.instance._DrawCount;
 	}	
 
 	public static void SetFirstSelected(GameObject selected){
